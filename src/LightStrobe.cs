@@ -1,0 +1,23 @@
+using UnityEngine;
+using System.Collections;
+
+public class LightStrobe : MonoBehaviour {
+
+    private Light l;
+    	
+	void Start () 
+    {
+		// Caches the Light so it is not looked up every frame.
+		l = GetComponent<Light>();
+	}
+	void Update () 
+    {
+        Blink();
+	}
+
+    IEnumerable Blink()
+    {
+        l.color = new Color(Random.RandomRange(170, 255), Random.RandomRange(170, 255), Random.RandomRange(170, 255));
+        yield return new WaitForSeconds(0.4f);
+    }
+}
