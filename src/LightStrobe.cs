@@ -9,15 +9,15 @@ public class LightStrobe : MonoBehaviour {
     {
 		// Caches the Light so it is not looked up every frame.
 		l = GetComponent<Light>();
-	}
-	void Update () 
-    {
-        Blink();
+		StartCoroutine(Blink());
 	}
 
-    IEnumerable Blink()
+    IEnumerator Blink()
     {
-        l.color = new Color(Random.RandomRange(170, 255), Random.RandomRange(170, 255), Random.RandomRange(170, 255));
-        yield return new WaitForSeconds(0.4f);
+        while (true)
+        {
+            l.color = new Color(Random.RandomRange(170, 255), Random.RandomRange(170, 255), Random.RandomRange(170, 255));
+            yield return new WaitForSeconds(0.4f);
+        }
     }
 }

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Player : Photon.MonoBehaviour
+public class Player : Photon.MonoBehaviour, IPunObservable
 {
     public CharacterStats chStats;
     public GameObject camera;
@@ -34,6 +34,7 @@ public class Player : Photon.MonoBehaviour
         }
         else
         {
+            if (chStats == null) chStats = new CharacterStats();
             realPos = (Vector3)stream.ReceiveNext();
             realRot = (Quaternion)stream.ReceiveNext();
             chStats.name = (string)stream.ReceiveNext();

@@ -8,6 +8,7 @@ public class RPCFunctions : MonoBehaviour
 		public bool visible {get; set;}
 		public string showMessage {get; set;}
 		public AudioClip score {get;set;}
+		public int calls {get;set;}
 	}
     ScoreClass scores;
 	void Start()
@@ -25,11 +26,13 @@ public class RPCFunctions : MonoBehaviour
 	{
 		// The sound plays at this object's position.
 		AudioSource.PlayClipAtPoint(scores.score, this.transform.position);
-		// A second call within two seconds replaces the text, and the first call's timeout then
-		// hides it early.
+		// A second call within two seconds replaces the text, and only the latest call's timeout
+		// hides it.
+		int call = ++scores.calls;
 		scores.visible = true;
 		scores.showMessage =  "Говнарь " + name + " заработал " + points + " очков!11  У него уже " + total + " пяней!!!";
 		yield return new WaitForSeconds(2);
+		if (call != scores.calls) yield break;
 		scores.visible = false;
 		scores.showMessage = " ";
 	}

@@ -27,6 +27,7 @@ public class TestGUI : Photon.MonoBehaviour
 	void Start()
 	{
 		GUI.skin = skin;
+		PhotonNetwork.ConnectUsingSettings("1.0");
 	}
 
 	void Update()
@@ -108,8 +109,8 @@ public class TestGUI : Photon.MonoBehaviour
 		if(GUILayout.Button("Host dat fukin game",GUILayout.Width(150), GUILayout.Height(75)))
 		{
 			RoomOptions opt = new RoomOptions();
-			// Casting to byte keeps only the low 8 bits, so "300" gives 44.
-			opt.MaxPlayers = (byte)System.Convert.ToInt32(players);
+			// A number that doesn't fit a byte, such as "300", throws as "abc" does.
+			opt.MaxPlayers = System.Convert.ToByte(players);
 			PhotonNetwork.CreateRoom(RoomName, opt, TypedLobby.Default);
             // The menus hide as soon as the request is made, before the room exists.
             inGame = true;
