@@ -67,16 +67,15 @@ public class Jobs : IDisposable
     }
 
     // Game B hosts "Arena" as Petya, game A joins it from the lobby.
-    void Pair()
+    void Join(string players)
     {
         Server();
-        Other(Hosting("Petya", "2"));
+        Other(Hosting("Petya", players));
         Game.Build();
         Do("click 2");
-        Until(() => Engine.screen.Contains("Arena 1/2 [4 Join]"));
+        Until(() => Engine.screen.Contains($"Arena 1/{players} [4 Join]"));
         Do("click 4");
         Thread.Sleep(300);    // a slow frame: B's player and its state arrive together
-        Until(() => Find("Пгидулак"));
     }
 
     [Fact]
@@ -113,9 +112,9 @@ public class Jobs : IDisposable
     [Fact]
     public void LobbyJoinShowsTheOtherPlayersCopyEasingTowardItsOwnersPoseWithItsName()
     {
-        Pair();
-        Assert.Equal("Arena", PhotonNetwork.room.name);
+        Join("2");
         var copy = Until(() => Find("Player(Clone)")).transform;
+        Assert.Equal("Arena", PhotonNetwork.room.name);
         Until(() => copy.GetComponent<Player>().chStats.name == "Petya");
         Assert.False(copy.GetComponent<Player>().camera.activeSelf);
         Assert.True(Find("Пгидулак").GetComponent<Player>().camera.activeSelf);
@@ -138,7 +137,7 @@ public class Jobs : IDisposable
     [Fact]
     public void EscapeLeavesTheRoomBringsTheMenusBackAndTheOthersLoseTheCopy()
     {
-        Pair();
+        Join("2");
         Until(() => Find("Player(Clone)"));
         var from = B.Length;
         other.WriteLine("key Escape\nlook");
@@ -150,7 +149,8 @@ public class Jobs : IDisposable
     [Fact]
     public void RpcShowsTheScoreMessageOnBothClientsForTwoSecondsAfterTheLatestOne()
     {
-        Pair();
+        Join("2");
+        Until(() => Find("Пгидулак"));
         Do("rpc Vasya 5 12");
         Assert.Contains("sound Score at", Log);
         Frames(50);
@@ -191,12 +191,7 @@ public class Jobs : IDisposable
         Do(Hosting("Vasya", "2"));
         Assert.Contains("Connect to the Photon server failed", Log);
         Assert.Contains("create failed, not connected", Log);
-        Server();
-        Other(Hosting("Petya", "1"));
-        Game.Build();
-        Do("click 2");
-        Until(() => Engine.screen.Contains("Arena 1/1"));
-        Do("click 4");
+        Join("1");
         Until(() => Log.Contains("the room Arena is full"));
         Do("key Escape\n" + Hosting("Vasya", "2"));
         Until(() => Log.Contains("a room named Arena already exists"));
