@@ -61,17 +61,18 @@ static class Server
 
     static void Handle(Peer p, string line, string[] f)
     {
-        var name = f.Length > 1 ? f[1].Substring(1) : null;
-        if (f[0] == "create" && rooms.ContainsKey(name))
+        var name = f.Length > 1 ? f[1].Substring(1) : "";
+        rooms.TryGetValue(name, out var room);
+        if (f[0] == "create" && room != null)
             Send(p, "fail", "CreateRoom failed: a room named " + name + " already exists");
         else if (f[0] == "create")
             Join(p, rooms[name] = new Room { name = name, max = int.Parse(f[2].Substring(1)) });
-        else if (f[0] == "join" && !rooms.ContainsKey(name))
+        else if (f[0] == "join" && room == null)
             Send(p, "fail", "JoinRoom failed: there is no room named " + name);
-        else if (f[0] == "join" && rooms[name].max > 0 && rooms[name].peers.Count >= rooms[name].max)
+        else if (f[0] == "join" && room.max > 0 && room.peers.Count >= room.max)
             Send(p, "fail", "JoinRoom failed: the room " + name + " is full");
         else if (f[0] == "join")
-            Join(p, rooms[name]);
+            Join(p, room);
         else if (f[0] == "leave")
             Leave(p);
         else if (p.room != null)    // ev, or evc to keep for later joiners
