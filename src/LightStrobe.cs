@@ -16,7 +16,7 @@ public class LightStrobe : MonoBehaviour {
     {
         while (true)
         {
-            l.color = new Color(Random.RandomRange(170, 255), Random.RandomRange(170, 255), Random.RandomRange(170, 255));
+            l.color = new Color(Random.RandomRange(170, 255) / 255f, Random.RandomRange(170, 255) / 255f, Random.RandomRange(170, 255) / 255f);
             yield return new WaitForSeconds(0.4f);
         }
     }

@@ -26,7 +26,6 @@ public class TestGUI : Photon.MonoBehaviour
 
 	void Start()
 	{
-		GUI.skin = skin;
 		PhotonNetwork.ConnectUsingSettings("1.0");
 	}
 
@@ -54,6 +53,7 @@ public class TestGUI : Photon.MonoBehaviour
     }
     void OnGUI()
     {
+        GUI.skin = skin;
         // The header and the chosen menu are drawn only outside a game.
         if(!inGame)
         {

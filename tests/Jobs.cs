@@ -182,6 +182,7 @@ public class Jobs : IDisposable
             Frames(1);
         Assert.Equal(colours[0], colours[19]);
         Assert.Equal(5, colours.Distinct().Count());
+        Assert.All(colours, c => Assert.True(c.r <= 1 && c.g <= 1 && c.b <= 1));
     }
 
     [Fact]

@@ -10,7 +10,7 @@ public static class Screen { public static int width = 800, height = 600; }
 
 public static class GUI
 {
-    public static GUISkin skin;
+    public static GUISkin skin { set { if (GUILayout.lines == null) throw new System.ArgumentException("GUI only inside OnGUI"); } }
     public static void Label(Rect position, string text) => GUILayout.Label(text);
     public static void Box(Rect position, string text) => GUILayout.Label("| " + text + " |");
 }
@@ -19,7 +19,7 @@ public static class GUILayout
 {
     public static int click;    // the button that the next frame presses
     public static Dictionary<int, string> typed = new Dictionary<int, string>();    // text put into a field the next frame
-    static List<string> lines;
+    internal static List<string> lines;
     static string row;
     static int count;
 
@@ -30,7 +30,9 @@ public static class GUILayout
         EndHorizontal();
         click = 0;
         typed.Clear();
-        return string.Join("\n", lines);
+        var text = string.Join("\n", lines);
+        lines = null;
+        return text;
     }
 
     static void Add(string text)
