@@ -152,9 +152,8 @@ public class TestGUI : Photon.MonoBehaviour
           	RoomInfo info = rooms[i];
           	// Entries flagged as removed from the list are not shown and cannot be joined.
           	if (info.removedFromList) continue;
-          	string roomName= info.name;
 		  	GUILayout.BeginHorizontal();
-			GUILayout.Label(roomName,GUILayout.Width(100));
+			GUILayout.Label(info.name,GUILayout.Width(100));
 			GUILayout.Label(info.playerCount + "/" + info.maxPlayers, GUILayout.Width(40));
 			if(GUILayout.Button("Join", GUILayout.Width(75)))
 			{
