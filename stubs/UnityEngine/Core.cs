@@ -89,12 +89,12 @@ public class Transform : Component
     public Vector3 position;
     public Quaternion rotation = Quaternion.identity;
     internal List<Transform> children = new List<Transform>();
-    Transform up;
+    Transform parentTransform;
 
     public Transform parent
     {
-        get => up;
-        set { up = value; value.children.Add(this); }
+        get => parentTransform;
+        set { parentTransform = value; value.children.Add(this); }
     }
 
     public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
